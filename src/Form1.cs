@@ -375,7 +375,7 @@ namespace Pololu
         }
 
         // Returns a voltage string from an A/D reading
-        private string VoltageString(int count)
+        private string VoltageString(double count)
         {
             return ((Math.Round(count / countsPerVolt, 3)).ToString("F3") + " V");
         }
@@ -657,8 +657,9 @@ namespace Pololu
             }
             else
             {
-                maxB.Text = "Max B: " + VoltageString(extremes[0]);
-                minB.Text = "Min B: " + VoltageString(extremes[1]);
+                // The trace holds readings divided by V/div, so they are multiplied back.
+                maxB.Text = "Max B: " + VoltageString(extremes[0] * (double)voltsPerDivB.Value);
+                minB.Text = "Min B: " + VoltageString(extremes[1] * (double)voltsPerDivB.Value);
                 maxB.Visible = true;
                 minB.Visible = true;
             }
@@ -672,8 +673,8 @@ namespace Pololu
             }
             else
             {
-                maxA.Text = "Max A: " + VoltageString(extremes[0]);
-                minA.Text = "Min A: " + VoltageString(extremes[1]);
+                maxA.Text = "Max A: " + VoltageString(extremes[0] * (double)voltsPerDivA.Value);
+                minA.Text = "Min A: " + VoltageString(extremes[1] * (double)voltsPerDivA.Value);
                 maxA.Visible = true;
                 minA.Visible = true;
             }
