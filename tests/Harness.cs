@@ -21,6 +21,12 @@ namespace Pololu
     {
         const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
 
+        static Harness()
+        {
+            // An exception in a handler fails the test instead of waiting in an error dialog.
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException);
+        }
+
         /// <summary>Points the device stand-in at a new signal file of these readings, A then B.</summary>
         public static void Signal(params int[] readings)
         {
@@ -102,19 +108,22 @@ namespace Pololu
         }
 
         /// <summary>
-        /// Answers the next dialog the program opens: fill acts on it as the user does, then the
-        /// button is pressed.
+        /// Answers the dialog the program opens within five seconds: fill acts on it as the user
+        /// does, then the button is pressed.
         /// </summary>
         public static Dialog Answer(string button, Action<Form> fill = null)
         {
             var dialog = new Dialog();
             var timer = new System.Windows.Forms.Timer { Interval = 20 };
+            var watch = Stopwatch.StartNew();
             timer.Tick += delegate
             {
                 Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                if (open == null)
+                if (open == null && watch.ElapsedMilliseconds < 5000)
                     return;
                 timer.Dispose();
+                if (open == null)
+                    return;
                 FieldInfo text = open.GetType().GetField("msgbox_text", Hidden);
                 if (text != null)
                     dialog.Message = (string)text.GetValue(open);

@@ -156,6 +156,7 @@ namespace Pololu
                 Find<NumericUpDown>(form, "periodSelection").Value = 1;
                 Find<CheckBox>(form, "persistenceCB").Checked = true;
                 Find<NumericUpDown>(form, "persistenceTime").Value = 2;
+                Assert.Equal(3, Get<Channel>(form, "channelA").NumPens);
                 Click(form, "startStopButton");
                 // Two older screens, in yellow at two thirds and one third of full strength.
                 var graph = Find<CustomPanel>(form, "graph");

@@ -88,7 +88,7 @@ namespace Pololu
             var channel = new Channel(Color.Red, 100);
             Assert.Equal(new[] { -1, -1 }, channel.MaxYAndMinY);
             channel.VoltsPerDivision = 2;
-            channel.UpdateFullScreenData(new[] { new Point(0, 10), new Point(1, 40), new Point(2, 20) }, false);
+            channel.UpdateFullScreenData(new[] { new Point(0, 20), new Point(1, 40), new Point(2, 10) }, false);
             Assert.Equal(new[] { 20, 5 }, channel.MaxYAndMinY);
             channel.UpdateFullScreenData(null, false);
             Assert.Equal(new[] { 20, 5 }, channel.MaxYAndMinY);
