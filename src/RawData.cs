@@ -61,12 +61,13 @@ namespace Pololu
 
             // The ring filled completely, so more readings may be waiting. Reading keeps going
             // from slot 0 until a pass stops short of a full ring. If every pass fills it, the
-            // loop never ends.
-            while (bufferPosition == 0)
+            // loop never ends. A pass that reads nothing, even the first one at slot 0, ends it.
+            Int32 lastRead = retTotal;
+            while (bufferPosition == 0 && lastRead > 0)
             {
-                bufferPosition = (Int32)sloscope.read(buffer, Sloscope.ReadMode.Existing, 0, (UInt32)buffer.Length, 1);
-                retTotal += bufferPosition;
-                bufferPosition %= Size;
+                lastRead = (Int32)sloscope.read(buffer, Sloscope.ReadMode.Existing, 0, (UInt32)buffer.Length, 1);
+                retTotal += lastRead;
+                bufferPosition = lastRead % Size;
             }  
             return retTotal;
         }

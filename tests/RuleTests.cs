@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 using static Pololu.Harness;
 
@@ -38,6 +39,10 @@ namespace Pololu
             Assert.True(total > 7);
             for (int i = 0; i < 7; i++)
                 Assert.Equal((total - 7 + i) % 10 * 10, data.GetData(i).channelA);
+            // Back at slot 0 with nothing new in the device, the read returns at once.
+            var reads = Task.Run(() => Enumerable.Range(0, 100).Select(i => { data.Reset(); scope.flushBuffers(); return data.ReadExisting(); }).ToArray());
+            Assert.True(reads.Wait(2000));
+            Assert.Contains(0, reads.Result);
             scope.state = Sloscope.State.Off;
         }
 
