@@ -719,6 +719,8 @@ namespace Pololu
                     running = false;
                     startStopButton.Text = "Run";
                     saveButton.Enabled = true;
+                    // A stop before the first tick would leave the view outside the buffer.
+                    MostRecentlyDrawnBoundaryCheck();
 
                     // Stopping puts both pins back to input, and the boxes stay disabled until the
                     // next run.

@@ -49,6 +49,12 @@ namespace Pololu
         {
             using (Form1 form = Open(200, 50))
             {
+                // Stopped before the first tick, the ticks that follow still draw.
+                Click(form, "startStopButton");
+                Click(form, "startStopButton");
+                Thread.Sleep(100);
+                Application.DoEvents();
+
                 Click(form, "startStopButton");
                 Assert.Equal(Sloscope.State.TwoAnalog, Device(form).state);
                 RunUntil(() => Newest(form).channelA == 200 && Newest(form).channelB == 50);
