@@ -328,6 +328,7 @@ namespace Pololu
             lastPoint = points[points.Length - 1];
 
             bmpGraphics[bmpIdx].DrawPath(ChannelPen, gp);
+            gp.Dispose();
 
             scrollPos += points.Length;
             return scrollPos;
@@ -394,6 +395,7 @@ namespace Pololu
                 // Setting this makes Draw put x = 0 at the left edge of the view.
                 scrollPos = PointsToDraw;
             }
+            gp.Dispose();
         }        
 
         /// <summary>

@@ -7,14 +7,15 @@ namespace Pololu
     {
         ~CustomPanel()
         {
-            Dispose();
+            Dispose(false);
         }
 
         public void CreateBufferedGraphics()
         {
             Graphics g = this.CreateGraphics();
             // The buffer covers only the client rectangle at the moment of this call, so after a
-            // resize it must be allocated again.
+            // resize it must be allocated again, and the old buffer is released first.
+            if (BG != null) BG.Dispose();
             BG = BufferedGraphicsManager.Current.Allocate(g, this.ClientRectangle);
             // see also docs for BufferedGraphics.Dispose
             BG.Graphics.Clear(this.BackColor);

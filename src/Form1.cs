@@ -335,6 +335,7 @@ namespace Pololu
             thickPen = new Pen(channelA.PenColor, 2);
             allData.BG.Graphics.DrawPath(thickPen, channel);
             thickPen.Dispose();
+            channel.Dispose();
 
             // The outline goes on after the traces so they don't cover it.
             if (!running)
@@ -366,6 +367,7 @@ namespace Pololu
             // Horizontal lines (V/div)
             for (int i = 0; i <= numVertDivisions; i++)
                 graph.BG.Graphics.DrawLine(grayDot, 0, verticalDivisionSize * i, graph.ClientSize.Width, (verticalDivisionSize) * i);
+            grayDot.Dispose();
 
             // Vertical position line
             if (scrollbarAIsActive)
@@ -531,6 +533,7 @@ namespace Pololu
             transform = channelA.Transform.Clone();  // the channel B and channel A transforms are the same
             transform.Invert();
             transform.TransformPoints(myPoint);
+            transform.Dispose();
 
             // a point must always be in view for this analysis to work, so to find the corresponding point in the
             // SLO-scope's buffer, we can just say that the point it is at the right edge of the screen
@@ -548,6 +551,7 @@ namespace Pololu
             height = reading.channelA / (float)voltsPerDivA.Value + vertPosA;
             graph.BG.Graphics.DrawLine(crosshairPen, analysisPoint.X - 5, height - 5, analysisPoint.X + 5, height + 5);
             graph.BG.Graphics.DrawLine(crosshairPen, analysisPoint.X - 5, height + 5, analysisPoint.X + 5, height - 5);
+            crosshairPen.Dispose();
 
             // The readout box is drawn in pixels, so the transform is removed here and put back at
             // the end.
@@ -562,6 +566,7 @@ namespace Pololu
             LinearGradientBrush backgroundBrush = new LinearGradientBrush(new PointF(0, 0),
                 corner, Color.FromArgb(155, Color.MidnightBlue), Color.FromArgb(155, Color.LightBlue));
             graph.BG.Graphics.FillRectangle(backgroundBrush, 0, 0, corner.X, corner.Y);
+            backgroundBrush.Dispose();
 
             graph.BG.Graphics.DrawString("A: " + VoltageString(reading.channelA), SystemFonts.DefaultFont, Brushes.White, 5, 5);
             graph.BG.Graphics.DrawString("B: " + VoltageString(reading.channelB), SystemFonts.DefaultFont, Brushes.White, 5, 5 + size.Height + 5);
@@ -586,7 +591,8 @@ namespace Pololu
             scrollbar.BG.Graphics.Clear(scrollbar.BackColor);
 
             // B scrollbar
-            scrollbar.BG.Graphics.FillPath(new SolidBrush(channelB.PenColor), scrollbarBPath);
+            using (SolidBrush brush = new SolidBrush(channelB.PenColor))
+                scrollbar.BG.Graphics.FillPath(brush, scrollbarBPath);
             scrollbar.BG.Graphics.DrawPath(Pens.Black, scrollbarBPath);
             // Text is drawn with no transform, because the flipped Y scale would draw it upside
             // down.
@@ -597,7 +603,8 @@ namespace Pololu
             ApplyVerticalGraphTransform(scrollbar);
 
             // A Scrollbar
-            scrollbar.BG.Graphics.FillPath(new SolidBrush(channelA.PenColor), scrollbarAPath);
+            using (SolidBrush brush = new SolidBrush(channelA.PenColor))
+                scrollbar.BG.Graphics.FillPath(brush, scrollbarAPath);
             scrollbar.BG.Graphics.DrawPath(Pens.Black, scrollbarAPath);
             scrollbar.BG.Graphics.ResetTransform();
             scrollbar.BG.Graphics.DrawString("A", SystemFonts.SmallCaptionFont, Brushes.Black, new PointF(0, points[0].Y - 7f));
@@ -936,6 +943,7 @@ namespace Pololu
 
             if(saveFileDialog.ShowDialog() == DialogResult.OK)
                 memoryImage.Save(saveFileDialog.FileName, ImageFormat.Png);
+            memoryImage.Dispose();
         }
 
         private void colorA_MouseClick(object sender, MouseEventArgs e)
